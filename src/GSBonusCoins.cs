@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class GSBonusCoins : MonoBehaviour {
+
+	public UILabel CoinsLabel;
+	public UISprite CoinsTexture;
+}
