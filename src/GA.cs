@@ -154,7 +154,9 @@ public static class GA
 		Exit,
 		FinishStar,
 		TimePlayed,
-		Start
+		Start,
+		ClickFreeShopButton,
+		ClickOtherGames
 		
 	}
 
