@@ -7,7 +7,7 @@ static class Program
 {
     static void Main()
     {
-        // The in-process server stand-ins (stubs/Servers) go into the WWW host table and the Ping table here.
+        Servers.Register();
         Scenes.Register(() => new GameObject("LaunchAppRestriction").AddComponent<LaunchAppRestriction>());
         Engine.LoadScene(ProductInfo.Instance.mainScene);
         var clock = Stopwatch.StartNew();

@@ -27,6 +27,8 @@ public static class Scenes
     /// </summary>
     public static void Register(Action mainExtra = null)
     {
+        // The address the game pings answers from this machine; the server stand-ins (stubs/Servers) go into WebHosts.Table here.
+        WebHosts.PingTable["8.8.8.8"] = "127.0.0.1";
         var info = ProductInfo.Instance;
         Engine.RegisterScene(info.mainScene, () => { BuildMain(); if (mainExtra != null) mainExtra(); });
         foreach (var package in info.packages)
@@ -34,6 +36,7 @@ public static class Scenes
                 Engine.RegisterScene(level.scene, BuildLevel);
     }
 
+    // The builders run inside Engine.Build (Engine.LoadScene, Application.LoadLevelAsync), which wakes the objects after.
     public static void BuildMain()
     {
         if (!UI.instance) BuildUI();
@@ -47,7 +50,13 @@ public static class Scenes
         var rider = Make("Rider", null, typeof(GSCharacter), typeof(UIRider));
         rider.transform.position = riderPosition;
         var character = rider.GetComponent<GSCharacter>();
-        character.root = Make("root", rider.transform).transform;
+        // The skeleton of the bikes' rider (Resources/Bikes), whose bone names the rider parts bind to.
+        character.root = Make("Hips", rider.transform).transform;
+        foreach (var bone in "Spine/Head Spine/LeftArm/LeftHand Spine/RightArm/RightHand LeftLeg/LeftFoot RightLeg/RightFoot".Split(' '))
+        {
+            var t = character.root;
+            foreach (var name in bone.Split('/')) t = t.Find(name) ?? Make(name, t).transform;
+        }
         character.config = GSApp.Character;
         rider.GetComponent<UIRider>().character = character;
         rider.GetComponent<UIRider>().bikeHolder = Make("bikeHolder", rider.transform).transform;
@@ -56,18 +65,22 @@ public static class Scenes
     public static void BuildLevel()
     {
         if (!UI.instance) BuildUI();
-        MakeCamera(new Vector3(-12, 3, 0)).transform.rotation = Quaternion.LookRotation(Vector3.right);
+        // The ride runs along +Z; the camera looks at it from +X, so it goes left to right on screen.
+        MakeCamera(new Vector3(12, 2, 0)).transform.rotation = Quaternion.LookRotation(-Vector3.right);
         var ground = Make("Ground", null, typeof(BoxCollider));
         ground.layer = Const.Land;
         ground.isStatic = true;
-        ground.transform.position = new Vector3(0, -0.5f, 240);
-        ground.GetComponent<BoxCollider>().size = new Vector3(10, 1, 600);
-        Make("Start", null, typeof(GSRideController)).transform.position = new Vector3(0, 1, 0);
+        ground.transform.position = new Vector3(0, -0.5f, 140);
+        ground.GetComponent<BoxCollider>().size = new Vector3(10, 1, 400);
+        var start = Make("Start", null, typeof(GSRideController)).transform;
+        start.position = new Vector3(0, 0.5f, 0);
+        // Bikes face their local -X.
+        start.rotation = Quaternion.Euler(0, 90, 0);
         var holder = Make("Templates", null);
         holder.SetActive(false);
         for (int i = 0; i < 2; i++)
         {
-            var checkpoint = Trigger("Checkpoint" + (i + 1), 100 + 100 * i, typeof(BoxCollider), typeof(GSCheckpoint));
+            var checkpoint = Trigger("Checkpoint" + (i + 1), 60 + 60 * i, typeof(BoxCollider), typeof(GSCheckpoint));
             checkpoint.GetComponent<BoxCollider>().size = new Vector3(10, 8, 1);
             checkpoint.GetComponent<GSCheckpoint>().red = Make("red", checkpoint.transform);
             checkpoint.GetComponent<GSCheckpoint>().green = Make("green", checkpoint.transform);
@@ -77,14 +90,17 @@ public static class Scenes
         effect.GetComponent<ParticleAnimator>().autodestruct = true;
         for (int i = 0; i < 3; i++)
         {
-            var star = Trigger("Star" + (i + 1), 50 + 100 * i, typeof(SphereCollider), typeof(GSBonus)).GetComponent<GSBonus>();
+            var star = Trigger("Star" + (i + 1), 30 + 60 * i, typeof(SphereCollider), typeof(GSBonus)).GetComponent<GSBonus>();
             star.Position = (GSBonusPositions)(1 << i);
             star.emitterSource = effect;
         }
-        Trigger("Mine", 320, typeof(SphereCollider), typeof(GSMine)).GetComponent<GSMine>().explosionSource = Make("Explosion", holder.transform).transform;
+        // A mine on the ground: a jump clears it.
+        var mine = Trigger("Mine", 175, typeof(SphereCollider), typeof(GSMine));
+        mine.transform.position = new Vector3(0, 0.3f, 175);
+        mine.GetComponent<GSMine>().explosionSource = Make("Explosion", holder.transform).transform;
         var board = Make("AdBoard", null, typeof(MeshFilter), typeof(MeshRenderer), typeof(GSAdSpace));
         board.transform.position = new Vector3(5, 3, 80);
-        var finish = Trigger("Finish", 400, typeof(BoxCollider), typeof(GSFinishPoint));
+        var finish = Trigger("Finish", 200, typeof(BoxCollider), typeof(GSFinishPoint));
         finish.GetComponent<BoxCollider>().size = new Vector3(10, 8, 1);
         finish.GetComponent<GSFinishPoint>().IconPivot = Make("IconPivot", finish.transform).transform;
     }
@@ -128,6 +144,7 @@ public static class Scenes
             if (customize)
                 foreach (GSRiderPart.Group group in Enum.GetValues(typeof(GSRiderPart.Group)))
                     Fill(Make(group.ToString(), panel.transform, typeof(UIRiderPartGroup)).GetComponent<UIRiderPartGroup>()).group = group;
+            if (customize) Widget(panel.transform, "ItemView", typeof(UIItemView), true);
         }
         var options = panels["Options"];
         foreach (UserPrefs.Options option in Enum.GetValues(typeof(UserPrefs.Options)))
@@ -146,6 +163,7 @@ public static class Scenes
         ui.game.progress.opponent.gameObject.AddComponent<UISprite>();
         PanelButton(ui.game, "PauseButton", ui.pause);
         PanelButton(ui.menu, "Options", options);
+        Send(Make("Quality", options.transform, typeof(UIButton)), quality.gameObject, "ChangeQuality");
         PanelButton(ui.menu, "MoreGames", panels["Links"]);
         PanelButton(options, "Back", ui.menu);
         PanelButton(panels["Links"], "Back", ui.menu);
@@ -170,6 +188,9 @@ public static class Scenes
         Send(ui.menu.facebookLike.gameObject, services, "Like");
         Send(ui.menu.facebookInvite.gameObject, services, "Invite");
         Send(ui.unlockPanel.specialOfferButton.gameObject, ui.unlockPanel.gameObject, "ShowSpecialOffer");
+        // The shops' buy buttons run Apply, which pays for what is not owned yet.
+        Send(ui.customize.buy.gameObject, ui.customize.gameObject, "Apply");
+        Send(ui.bikeCustomize.buy.gameObject, ui.bikeCustomize.gameObject, "Apply");
         return ui;
     }
 
@@ -246,7 +267,7 @@ public static class Scenes
         foreach (var m in c.GetType().GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly))
         {
             var n = m.Name;
-            if (m.ReturnType != typeof(void) || m.GetParameters().Length > 0 || m.IsSpecialName || char.IsLower(n[0]) || n.StartsWith("On") || n.StartsWith("Update") || Array.IndexOf(messages, n) >= 0) continue;
+            if (m.ReturnType != typeof(void) || m.GetParameters().Length > 0 || m.IsSpecialName || !char.IsUpper(n[0]) || n.StartsWith("On") || n.StartsWith("Update") || Array.IndexOf(messages, n) >= 0) continue;
             var child = Find(c.transform, m.Name);
             Send(child ? child.gameObject : Make(m.Name, c.transform, typeof(UIButton)), c.gameObject, m.Name);
         }

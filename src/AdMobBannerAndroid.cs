@@ -40,6 +40,8 @@ public class AdMobBannerAndroid : AdMobBanner
                 AdMobAndroidAd.tablet468x60 : 
                 AdMobAndroidAd.smartBanner, AdMobAdPlacement.TopCenter);
             isShown = true;
+            // The new banner replaces a hidden plain one, which can no longer be reshown.
+            isHidden = false;
         }
 		
 	}

@@ -191,8 +191,8 @@ public class Bezier : MonoBehaviour {
     
     //iterate over all points and set it to flat
     public void Clean() {
-        // Spreads points evenly along z from the first point, losing all y and x.
-        float distance = (points[points.Length - 1].z - points[0].z) / (float) points.Length;
+        // Spreads points evenly along z from the first to the last point, taking the first point's y and x.
+        float distance = (points[points.Length - 1].z - points[0].z) / (float) (points.Length - 1);
         for(int i = 1; i < points.Length; i++) points[i] = points[i-1] + new Vector3(0, 0, distance);
     }
 }

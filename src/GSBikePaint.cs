@@ -71,7 +71,7 @@ public class GSBikePaint : MonoBehaviour
 	
 	public static string GetDefautlPaintNameForBike(GSBike bike)
 	{
-		return GetDefautlPaintForBike(bike).ToString();
+		return GetDefautlPaintForBike(bike).name;
 	}
 	
 	public static string GetDefautlPaintNameForBike(string bike)

@@ -139,7 +139,6 @@ public class GSInappAndroid : MonoBehaviour {
             {
                 GA.IAP(purchase.orderId, inapp.name, inapp.price);
 				GoogleIAB.consumeProduct(purchase.productId);
-                GSApp.Moneys += inapp.amount;
                 
                 UI.instance.Message(string.Empty, Localizator.Get(LocalizatorStrings.ThxForPurchase), null);
                 return true;

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// The rider on the bike; on death GSBike replaces it with a clone of ragdollSource.
+/// The rider's body on the bike; on death GSBike replaces it with a clone of ragdollSource.
 /// </summary>
 public class GSRider : MonoBehaviour
 {
@@ -19,5 +19,14 @@ public class GSRider : MonoBehaviour
     public void Grunt()
     {
         Sfx.PlayClipAtPoint(grunts, transform.position);
+    }
+
+    /// <summary>
+    /// The rider hitting anything that is not part of his bike (the ground after a flip) is a crash.
+    /// </summary>
+    protected void OnCollisionEnter(Collision coll)
+    {
+        if (coll.transform && coll.transform.root != transform.root)
+            SendMessageUpwards("Die", SendMessageOptions.DontRequireReceiver);
     }
 }

@@ -1,26 +1,46 @@
 using UnityEngine;
 
 /// <summary>
-/// A bike wheel: GSBike sets throttle (already times power) and brake (0..1) each physics step and
-/// reads inContact, true while the wheel touches something.
+/// A bike wheel turning about its local Z axis: GSBike sets throttle (already times power) and brake
+/// (0..1) each physics step and reads inContact, true while the wheel touches something.
 /// </summary>
 public class GSWheel : MonoBehaviour
 {
     public float throttle;
     public float brake;
     public bool inContact;
+    /// <summary>
+    /// Share of its spin per second a full brake takes from the wheel.
+    /// </summary>
+    public float brakePower = 10;
+
+    private Rigidbody body;
 
     protected void Awake()
     {
         useGUILayout = false;
+        body = rigidbody;
     }
 
-    protected void OnCollisionStay(Collision coll)
+    protected void FixedUpdate()
+    {
+        if (throttle != 0)
+            body.AddTorque(transform.forward * throttle);
+        if (brake > 0)
+            body.angularVelocity *= 1 - Mathf.Clamp01(brake * brakePower * Time.fixedDeltaTime);
+    }
+
+    protected void OnCollisionEnter()
     {
         inContact = true;
     }
 
-    protected void OnCollisionExit(Collision coll)
+    protected void OnCollisionStay()
+    {
+        inContact = true;
+    }
+
+    protected void OnCollisionExit()
     {
         inContact = false;
     }

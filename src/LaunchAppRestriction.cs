@@ -75,11 +75,13 @@ public class LaunchAppRestriction : MonoBehaviour
         if (!int.TryParse(dates[0], out day))
         {
             BadFormatError();
+            yield break;
         }
         int month;
         if (!int.TryParse(dates[1], out month))
         {
             BadFormatError();
+            yield break;
         }
 
         // With deadline month 6, day 15: a reply of 10.06 keeps running, and 15.06 quits.

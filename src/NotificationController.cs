@@ -1,8 +1,10 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 
 /// <summary>
-/// The player's rematch notifications, fetched from the game server by CheckUpdate.
+/// The player's rematch notifications, fetched from the game server by CheckUpdate; reading and
+/// deleting are told to the server too.
 /// </summary>
 public static class NotificationController
 {
@@ -19,24 +21,28 @@ public static class NotificationController
     }
 
     /// <summary>
-    /// Refreshes Notifications from the server, then calls completed. Not yet connected to the
-    /// server: nothing is fetched and completed is not called.
+    /// Refreshes Notifications from the server, then calls completed; on failure the list stays as
+    /// it was and completed is called all the same.
     /// </summary>
     public static void CheckUpdate(Action completed)
     {
+        Server.Request("notifications", new Hashtable(), node =>
+        {
+            notifications = new List<Notification>(Array.ConvertAll(node.GetList("notifications"), Notification.FromJson));
+            if (completed != null) completed();
+        }, completed);
     }
 
     public static void SetAllReaded()
     {
         foreach (var notification in notifications)
             notification.isNew = false;
+        Server.Request("notifications/read", new Hashtable(), null);
     }
 
-    /// <summary>
-    /// Removes the notification locally (the server is not told yet).
-    /// </summary>
     public static void Delete(int id)
     {
         notifications.RemoveAll(n => n.id == id);
+        Server.Request("notifications/delete", new Hashtable { { "id", id } }, null);
     }
 }

@@ -72,7 +72,7 @@ public class UIItemView : MonoBehaviour
         {
             UI.instance.Quest(string.Empty, Localizator.Get(LocalizatorStrings.SellItemRequest), () =>
             {
-                GSApp.Moneys += item.price;
+                GSApp.Moneys += item.BackPrice;
                 item.IsBought = false;
                 SendMessageUpwards("ItemChanged", SendMessageOptions.DontRequireReceiver);
             }, false);
@@ -92,7 +92,7 @@ public class UIItemView : MonoBehaviour
             }
             else
             {
-                GSApp.Moneys -= item.BackPrice;
+                GSApp.Moneys -= item.price;
                 item.IsBought = true;
             }
             SendMessageUpwards("ItemChanged", SendMessageOptions.DontRequireReceiver);

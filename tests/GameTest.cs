@@ -17,10 +17,28 @@ public abstract class GameTest : IDisposable
     {
         Engine.Reset();
         Engine.PersistentDataPath = dataPath;
+        PluginLog.Reset();
+        Servers.Register();
         // Game classes that cache saved values in statics read them again from this install.
         SetStatic(typeof(Music), "enabled", null);
         SetStatic(typeof(Sfx), "enabled", null);
         SetStatic(typeof(Sfx), "mute", false);
+        SetStatic(typeof(GSAd), "ids", null);
+        SetStatic(typeof(GSAd), "renderers", null);
+        SetStatic(typeof(GSAd), "sourceMaterial", null);
+        SetStatic(typeof(Facebook), "accessToken", null);
+        SetStatic(typeof(Facebook), "appAccessToken", null);
+        SetStatic(typeof(Facebook), "meID", SystemInfo.deviceName);
+        SetStatic(typeof(Facebook), "meName", SystemInfo.deviceName);
+        SetStatic(typeof(Facebook), "friendsIds", null);
+        SetStatic(typeof(GSApp), "bike", null);
+        SetStatic(typeof(GSApp), "character", null);
+        SetStatic(typeof(GSApp), "characterParts", new string[0]);
+        UIPackageUnlock.IsInAppInProgress = false;
+        SetStatic(typeof(NotificationController), "notifications", new System.Collections.Generic.List<Notification>());
+        // Levels keep the opponent of the last ride, and UI the level being played.
+        SetStatic(typeof(ProductInfo), "instance", null);
+        SetStatic(typeof(UI), "currentLevel", null);
     }
 
     public virtual void Dispose()

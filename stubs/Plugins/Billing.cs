@@ -59,6 +59,7 @@ public static class GoogleIAB
     {
         paid.Clear();
         owned.Clear();
+        orders = 0;
     }
 
     static GooglePurchase Own(string sku)

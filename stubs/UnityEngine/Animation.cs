@@ -116,7 +116,8 @@ namespace UnityEngine
     [System.Serializable]
     public class AnimationCurve
     {
-        readonly List<Keyframe> list = new List<Keyframe>();
+        // Not readonly: Instantiate copies the keys with the curve.
+        List<Keyframe> list = new List<Keyframe>();
         public AnimationCurve() { }
         public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
         public Keyframe[] keys

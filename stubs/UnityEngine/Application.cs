@@ -1,19 +1,16 @@
-// Stand-in for UnityEngine's Application, NetworkReachability and RuntimePlatform (engine not available here).
+// Stand-in for UnityEngine's Application and NetworkReachability (engine not available here).
 using System.Collections.Generic;
 using System.IO;
 
 namespace UnityEngine
 {
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-    public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer }
 
     public static class Application
     {
         public static readonly List<string> OpenedUrls = new List<string>();
         public static string loadedLevelName { get; internal set; } = "";
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
-        public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
-        public static bool isPlaying { get { return true; } }
         public static string persistentDataPath
         {
             get { string p = Engine.PersistentDataPath; Directory.CreateDirectory(p); return p; }
@@ -44,7 +41,6 @@ namespace UnityEngine
             OpenedUrls.Clear();
             loadedLevelName = "";
             internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-            platform = RuntimePlatform.Android;
         }
     }
 }

@@ -33,10 +33,7 @@ namespace UnityEngine
             set { dataPath = value; PlayerPrefs.Forget(); }
         }
 
-        public static void RegisterScene(string name, Action builder)
-        {
-            scenes[name] = builder;
-        }
+        public static void RegisterScene(string name, Action builder) { scenes[name] = builder; }
 
         public static void LoadScene(string name) { DoLoad(name, null); }
         internal static void RequestLoad(string name, AsyncOperation op) { pendingScene = name; pendingOp = op; }

@@ -145,7 +145,7 @@ namespace UnityEngine
             for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(Object) && t != typeof(ScriptableObject) && t != typeof(object); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsInitOnly || f.IsNotSerialized) continue;
+                    if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
                     if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true) && !(t.Assembly == typeof(Object).Assembly && f.Name.EndsWith("k__BackingField"))) continue;
                     if (Serializable(f.FieldType, 0)) list.Add(f);
                 }
@@ -164,8 +164,8 @@ namespace UnityEngine
         static bool ElementSerializable(Type t)
         {
             if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
-            if (t.IsValueType) return t.Namespace == "UnityEngine" || t.IsSerializable;
-            return t.IsClass && !t.IsAbstract && t.IsSerializable && !typeof(Delegate).IsAssignableFrom(t) && !t.IsGenericType && !t.IsArray;
+            if (t.IsValueType) return t.Namespace == "UnityEngine" || t.IsDefined(typeof(SerializableAttribute), false);
+            return t.IsClass && !t.IsAbstract && t.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(t) && !t.IsGenericType && !t.IsArray;
         }
 
         static object CopyValue(object v, Type declared, Dictionary<Object, Object> map, int depth)
@@ -189,7 +189,7 @@ namespace UnityEngine
             if (t.Namespace == "UnityEngine" && t.IsValueType || depth > 7) return v;
             object copy = New(t);
             foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-                if (!f.IsNotSerialized && !f.IsInitOnly) f.SetValue(copy, CopyValue(f.GetValue(v), f.FieldType, map, depth + 1));
+                if (!f.IsDefined(typeof(NonSerializedAttribute), false) && !f.IsInitOnly) f.SetValue(copy, CopyValue(f.GetValue(v), f.FieldType, map, depth + 1));
             return copy;
         }
     }

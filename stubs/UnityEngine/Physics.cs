@@ -84,7 +84,6 @@ namespace UnityEngine
 
         internal static void Simulate(float dt)
         {
-            var sw = System.Diagnostics.Stopwatch.StartNew();
             var bodies = new List<Rigidbody>();
             foreach (var b in Engine.LiveComponents<Rigidbody>())
                 if (b && b.gameObject.activeInHierarchy) { b.Begin(dt); bodies.Add(b); }
@@ -99,21 +98,20 @@ namespace UnityEngine
                 cols.Add(c); owners.Add(rb);
             }
 
-            T[0] += sw.Elapsed.TotalMilliseconds; sw.Restart();
             var joints = new List<Joint>();
             var linked = new HashSet<(Rigidbody, Rigidbody)>();
             foreach (var j in Engine.LiveComponents<Joint>())
                 if (j && j.gameObject.activeInHierarchy && j.Prepare(dt)) { joints.Add(j); linked.Add((j.body, j.connectedBody)); }
 
-            T[1] += sw.Elapsed.TotalMilliseconds; sw.Restart();
             // Pairs: overlapping triggers (one side has a body) and contacts, including speculative ones ahead of motion.
             var contacts = new List<Contact>();
+            var wake = new List<Rigidbody>();
             var shapes = new Shape[cols.Count];
             for (int i = 0; i < cols.Count; i++)
-                for (int k = i + 1; k < cols.Count; k++)
+                for (int k = 0; k < cols.Count && (object)owners[i] != null; k++)
                 {
                     Rigidbody ra = owners[i], rb = owners[k];
-                    if ((object)ra == null && (object)rb == null || ReferenceEquals(ra, rb)) continue;
+                    if ((object)rb != null && k <= i || ReferenceEquals(ra, rb)) continue;
                     Collider a = cols[i], b = cols[k];
                     bool trig = a.isTrigger || b.isTrigger;
                     float margin = 0;
@@ -132,26 +130,22 @@ namespace UnityEngine
                     if (!trig)
                     {
                         ct.rel = Vel(rb, p) - Vel(ra, p);
-                        if (Im(ra) > 0 && rb && !rb.isKinematic) rb.WakeUp();
-                        if (Im(rb) > 0 && ra && !ra.isKinematic) ra.WakeUp();
+                        if (Im(ra) > 0 && rb) wake.Add(rb);
+                        if (Im(rb) > 0) wake.Add(ra);
                     }
                     contacts.Add(ct);
                 }
 
-            T[2] += sw.Elapsed.TotalMilliseconds; sw.Restart();
-            T[5] = Math.Max(T[5], contacts.Count * 1000 + cols.Count);
             for (int it = 0; it < Iterations; it++)
             {
                 foreach (var c in contacts) if (!c.trigger) Solve(c, dt);
                 foreach (var j in joints) j.Solve(dt);
             }
 
-            T[3] += sw.Elapsed.TotalMilliseconds; sw.Restart();
             bodies.Sort((x, y) => Depth(x.transform) - Depth(y.transform));
             foreach (var b in bodies) b.End(dt);
             foreach (var j in joints) j.CheckBreak(dt);
 
-            T[4] += sw.Elapsed.TotalMilliseconds; sw.Restart();
             // Messages after the step: Enter/Stay for touching pairs, Exit for pairs gone since the last step.
             var now = new Dictionary<(Collider, Collider), Contact>();
             foreach (var c in contacts)
@@ -165,9 +159,9 @@ namespace UnityEngine
             }
             foreach (var c in last.Values)
                 if ((Asleep(c.ba) || Asleep(c.bb)) && Usable(c.a) && Usable(c.b)) touching[(c.a, c.b)] = c; else Send(c, "Exit");
+            foreach (var b in wake) if (b && !b.isKinematic) b.WakeUp();
         }
 
-        public static double[] T = new double[6];
         static bool Asleep(Rigidbody b) { return b && b.IsSleeping(); }
         static float Im(Rigidbody b) { return (object)b == null ? 0 : b.im; }
         static float Speed(Rigidbody b) { return Im(b) > 0 ? b.velocity.magnitude : 0; }
@@ -185,7 +179,8 @@ namespace UnityEngine
         internal static Vector3 SolvePoint(Rigidbody a, Vector3 pa, Rigidbody b, Vector3 pb, Vector3 u, float bias)
         {
             float k = K(a, pa, u) + K(b, pb, u);
-            if (k <= 0) return Vector3.zero;
+            // Near 0 the direction only meets frozen axes (rounding): no push, not a huge one.
+            if (k <= 1e-6f) return Vector3.zero;
             var j = u * (-(Vector3.Dot(Vel(a, pa) - Vel(b, pb), u) + bias) / k);
             Push(a, pa, b, pb, j);
             return j;

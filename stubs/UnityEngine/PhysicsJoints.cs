@@ -70,7 +70,7 @@ namespace UnityEngine
             foreach (var u in angAxes)
             {
                 float k = Vector3.Dot(u, body.IinvW(u)) + (b ? Vector3.Dot(u, b.IinvW(u)) : 0);
-                if (k <= 0) continue;
+                if (k <= 1e-6f) continue;
                 float w = Vector3.Dot(body.AngVel - (b ? b.AngVel : Vector3.zero), u);
                 var j = u * ((0.2f * Vector3.Dot(angErr, u) / dt - w) / k);
                 body.angularVelocity += body.IinvW(j);

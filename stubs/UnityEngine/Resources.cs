@@ -130,6 +130,24 @@ namespace UnityEngine
                 else if (m is PropertyInfo pi) pi.SetValue(obj, Value(p.Value, pi.PropertyType, root));
                 else if (obj is Object) Debug.LogWarning("Resources: " + t.Name + " has no member " + p.Name);
             }
+            Defaults(obj, 0);
+        }
+
+        // As Unity's serializer does, a loaded object's serialized arrays and [Serializable] class fields are never null.
+        static void Defaults(object obj, int depth)
+        {
+            foreach (FieldInfo f in obj.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+            {
+                Type t = f.FieldType;
+                if (f.GetValue(obj) != null || !(f.IsPublic || f.IsDefined(typeof(SerializeField), true)) || f.IsNotSerialized || f.IsInitOnly) continue;
+                if (t.IsArray && t.GetArrayRank() == 1) f.SetValue(obj, Array.CreateInstance(t.GetElementType(), 0));
+                else if (depth < 7 && t.IsClass && !typeof(Object).IsAssignableFrom(t) && t.IsDefined(typeof(SerializableAttribute), false) && t.GetConstructor(Type.EmptyTypes) != null)
+                {
+                    object o = Activator.CreateInstance(t);
+                    Defaults(o, depth + 1);
+                    f.SetValue(obj, o);
+                }
+            }
         }
 
         static MemberInfo Member(Type type, string name, StringComparison cmp)
