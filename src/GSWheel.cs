@@ -9,10 +9,6 @@ public class GSWheel : MonoBehaviour
     public float throttle;
     public float brake;
     public bool inContact;
-    /// <summary>
-    /// Share of its spin per second a full brake takes from the wheel.
-    /// </summary>
-    public float brakePower = 10;
 
     private Rigidbody body;
 
@@ -26,8 +22,9 @@ public class GSWheel : MonoBehaviour
     {
         if (throttle != 0)
             body.AddTorque(transform.forward * throttle);
+        // A full brake locks the wheel; the ground's friction then stops the bike.
         if (brake > 0)
-            body.angularVelocity *= 1 - Mathf.Clamp01(brake * brakePower * Time.fixedDeltaTime);
+            body.angularVelocity *= 1 - brake;
     }
 
     protected void OnCollisionEnter()

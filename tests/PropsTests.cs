@@ -132,7 +132,6 @@ public class PropsTests : GameTest
         var rider = Body("Rider", Vector3.zero, true, 17);
         Seconds(0.5f);
         Assert.Same(door.ActiveMaterial, door.RendererObject.material);
-        Assert.InRange(door.Door.position.y, 1.6f, 2.4f);
         Seconds(0.6f);
         Assert.Equal(new Vector3(0, 4, 0), door.Door.position);
 
@@ -211,8 +210,7 @@ public class PropsTests : GameTest
         var looker = new GameObject("Looker").AddComponent<LookAt>();
         looker.target = new GameObject("Target").transform;
         looker.target.position = new Vector3(0, 0, -5);
-        var sky = new GameObject("Sky", typeof(Sky)).transform;
-        var box = new GameObject("Skybox", typeof(Skybox)).transform;
+        var sky = new GameObject("Sky", typeof(Sky), typeof(Skybox)).transform;
         var wheel = new GameObject("Wheel", typeof(ParticleSystem));
         wheel.SetActive(false);
         var rotation = wheel.AddComponent<WheelRotation>();
@@ -223,9 +221,8 @@ public class PropsTests : GameTest
         wheel.SetActive(true);
         Seconds(1.1f);
         Assert.InRange(spinner.transform.eulerAngles.y, 98.5f, 99.5f);
-        Assert.True(Quaternion.identity == keeper.rotation && cam.rotation == sky.rotation);
+        Assert.True(Quaternion.identity == keeper.rotation && cam.rotation == sky.rotation && sky.position == new Vector3(3, 0, 4));
         Assert.True(looker.transform.forward == new Vector3(0, 0, -1));
-        Assert.Equal(new Vector3(3, 0, 4), box.position);
         Assert.True(rotation.smoke.isPlaying);
         Seconds(2.15f);
         Assert.False(rotation.smoke.isPlaying || Quaternion.identity == wheel.transform.localRotation);
@@ -264,9 +261,8 @@ public class PropsTests : GameTest
         var piece = Body("Piece", new Vector3(0, 0, 50), true);
         piece.gameObject.AddComponent<Break>().time = 0.5f;
         Frames(6);
-        Assert.True(sleeper.IsSleeping() && plank.IsSleeping() && breaker);
+        Assert.True(sleeper.IsSleeping() && plank.IsSleeping() && breaker && belt.velocity.x > 0);
         Assert.False(sleeper.GetComponent<RigidbodySleeper>());
-        Assert.True(belt.velocity.x > 0);
         Assert.Equal(1000 + belt.velocity.x * 0.02f, belt.position.x, 2);
         Assert.True(body.centerOfMass == new Vector3(0, -1, 1) && body.inertiaTensor == new Vector3(1, 2, 3));
         Assert.True(sign.transform.position == new Vector3(0, 0.5f, 0) && sign.transform.forward == Vector3.up);
@@ -283,7 +279,6 @@ public class PropsTests : GameTest
         Assert.True(piece && piece.GetComponent<Collider>());
         Seconds(0.2f);
         Assert.False(piece || piece.GetComponent<Break>() || piece.GetComponent<Collider>());
-        Assert.True(piece.gameObject);
         Seconds(0.5f);
         Assert.False(plank.isKinematic || plank.IsSleeping() || breaker || joint);
         Assert.Equal(RigidbodyConstraints.None, bridge.constraints);

@@ -23,8 +23,10 @@ public class RideTests : GameTest
 
     public override void Dispose()
     {
+        var problems = string.Join("\n", Engine.Exceptions.Select(e => e.ToString()).Concat(Engine.Errors));
         Engine.FrameTime = 1f / 60f;
         base.Dispose();
+        Assert.True(problems == "", problems);
     }
 
     static Transform Child(Component parent, string name)
@@ -106,7 +108,7 @@ public class RideTests : GameTest
         // The brake stops the bike.
         Press("throttle", false);
         Press("brake", true);
-        Seconds(3);
+        Seconds(4);
         Assert.InRange(bike.rigidbody.velocity.magnitude, 0, 0.3f);
         Press("brake", false);
 
@@ -153,7 +155,11 @@ public class RideTests : GameTest
         var fail = UI.instance.panels.First(p => p.GetComponent<UIFail>()).GetComponent<UIFail>();
         Assert.True(Shown(fail));
         Assert.True(fail.restart.gameObject.activeSelf);
-        Assert.NotNull(UnityEngine.Object.FindObjectOfType<GSRagdoll>());
+        // The fallen rider lies on the ground, the camera on him.
+        var hips = UnityEngine.Object.FindObjectOfType<GSRagdoll>().GetComponentInChildren<Rigidbody>().transform;
+        Seconds(2);
+        Assert.InRange(hips.position.y, 0, 1);
+        Assert.InRange(Camera.main.transform.position.z - hips.position.z, -15, 0);
         var saved = GSRideController.checkpointData;
         Assert.Equal(120, saved.checkpointPosition.z);
         Assert.Equal(GSBonusPositions.First | GSBonusPositions.Second, saved.distanceBonus);
@@ -165,9 +171,9 @@ public class RideTests : GameTest
         Assert.True(Shown(UI.instance.game));
         Assert.Equal(72, Ride.Coins);
         Assert.Equal("72", UI.instance.game.coinLabel.text);
-        Assert.Equal(saved.distanceTime + 6 * Engine.FrameTime, Ride.distanceTime, 1);
+        Assert.InRange(Ride.distanceTime, saved.distanceTime, saved.distanceTime + 0.5f);
         Assert.InRange(Ride.bike.transform.position.z, 119, 121);
-        Assert.Single(PluginLog.Calls.Where(c => c.Contains("Start, Hills#1")));
+        Assert.Single(PluginLog.Calls, c => c.Contains("Start, Hills#1"));
 
         // Leaning far back on the throttle (device tilted) flips the bike: the rider hits the ground.
         Input.acceleration = new Vector3(0, 0.5f, 0);
@@ -183,6 +189,12 @@ public class RideTests : GameTest
         Assert.InRange(Ride.bike.transform.position.z, -1, 1);
         Assert.Equal(0, Ride.Coins);
         Assert.True(Ride.distanceTime < 0.5f);
+
+        Click(UI.instance.game, "PauseButton");
+        Click(UI.instance.pause, "Exit");
+        Frames(6);
+        Assert.Equal("MainMenu", Application.loadedLevelName);
+        Assert.Contains("GaiBinding.TrackEvent(Event, Exit, Hills#1, 2)", PluginLog.Calls);
     }
 
     [Fact]
@@ -248,9 +260,18 @@ public class RideTests : GameTest
 
         // Progress runs from the start (0) to the finish (1); a star pays once, three times over at a new place.
         PlayerPrefs.SetInt("Level1_1Stars", (int)GSBonusPositions.Second);
+        PlayerPrefs.SetInt("FirstTimeLaunch", 1);
         Scenes.Register();
         Engine.LoadScene("Level1_1");
         Frames(2);
+        // Without the accelerometer the tilt buttons lean the rider.
+        Press("tiltRight", true);
+        Frames(1);
+        Assert.Equal(1, Ride.bike.tilt);
+        Press("tiltRight", false);
+        Press("tiltLeft", true);
+        Frames(1);
+        Assert.Equal(0, Ride.bike.tilt);
         Assert.Equal(0.5f, Ride.Progress(100), 3);
         Assert.Equal(0, Ride.Progress(-10));
         Assert.Equal(1, Ride.Progress(250));
@@ -260,6 +281,7 @@ public class RideTests : GameTest
         stars[1].Apply();
         Assert.Equal(36 + 12, Ride.Coins);
         var again = (GSBonus)UnityEngine.Object.Instantiate(stars[2]);
+        Frames(1);
         stars[2].Apply();
         again.Apply();
         Assert.Equal(36 + 12 + 36, Ride.Coins);

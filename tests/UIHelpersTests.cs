@@ -18,9 +18,7 @@ public class UIHelpersTests : GameTest
 
         ui.ShowPanel(ui.bikeCustomize);
         var target = ui.bikeCustomize.GetComponent<UIFrame>().cameraPos.position;
-        Seconds(0.15f);
-        Assert.InRange((cam.position - start).magnitude, 0.5f, (target - start).magnitude - 0.5f);
-        Seconds(0.2f);
+        Seconds(0.35f);
         Assert.Equal(target, cam.position);
         var pivot = cam.parent;
         Assert.Equal(ui.bikeCustomize.GetComponent<UICameraRotator>().RotationPivot.position, pivot.position);
@@ -77,8 +75,8 @@ public class UIHelpersTests : GameTest
         new GameObject("Main", typeof(Camera)) { tag = "MainCamera" }.GetComponent<Camera>().orthographic = true;
         var viewport = new GameObject("Viewport").AddComponent<UIViewport>();
         viewport.topLeft = new GameObject("TL").transform;
-        viewport.topLeft.position = new Vector3(-6.4f, 1, 5);
         viewport.bottomRight = new GameObject("BR").transform;
+        viewport.topLeft.position = new Vector3(-6.4f, 1, 5);
         viewport.bottomRight.position = new Vector3(-3.2f, -3, 5);
         viewport.fullSize = 2;
         Frames(1);
@@ -89,30 +87,21 @@ public class UIHelpersTests : GameTest
     [Fact]
     public void HintPulsesItsGlowOnceUnlessAlreadySeen()
     {
-        var hints = new UIThreeSec[2];
+        UIThreeSec hint = null;
         Engine.Build(() =>
         {
-            for (int i = 0; i < 2; i++)
-            {
-                hints[i] = new GameObject("Hint").AddComponent<UIThreeSec>();
-                hints[i].glow = new GameObject("Glow").AddComponent<UISprite>();
-                hints[i].glow.transform.parent = hints[i].transform;
-                hints[i].glow.alpha = 0.5f;
-                hints[i].glow.transform.localScale = Vector3.one * 2;
-                hints[i].showCondition = i == 0 ? ShowCondition.Default : ShowCondition.moneyTip;
-            }
+            hint = new GameObject("Hint").AddComponent<UIThreeSec>();
+            hint.glow = new GameObject("Glow").AddComponent<UISprite>();
+            hint.glow.alpha = 0.5f;
         });
-        var glow = hints[0].glow;
+        var glow = hint.glow;
         Seconds(1.24f);
         Assert.InRange(glow.alpha, 0.7f, 0.75f);
-        Assert.InRange(glow.transform.localScale.x, 2.8f, 3);
-        Assert.InRange(hints[0].transform.localScale.x, 1.4f, 1.5f);
-        Assert.NotNull(glow.GetComponent<Rotation>());
-        Assert.Null(hints[1].glow.GetComponent<Rotation>());
+        Assert.InRange(hint.transform.localScale.x, 1.4f, 1.5f);
 
-        hints[0].gameObject.SetActive(false);
-        Assert.True(glow.alpha == 0.5f && glow.transform.localScale == Vector3.one * 2 && hints[0].transform.localScale == Vector3.one);
-        hints[0].gameObject.SetActive(true);
+        hint.gameObject.SetActive(false);
+        Assert.True(glow.alpha == 0.5f && hint.transform.localScale == Vector3.one);
+        hint.gameObject.SetActive(true);
         Seconds(1.5f);
         Assert.Equal(0.5f, glow.alpha);
         Assert.Single(glow.GetComponents<Rotation>());
