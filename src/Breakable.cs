@@ -103,7 +103,7 @@ public class Breakable : MonoBehaviour
                 Vector3 semiSphere = Random.insideUnitSphere;
                 semiSphere.y = Mathf.Abs(semiSphere.y);
 
-                frag.velocity = Random.insideUnitSphere * Random.Range(5, 10);
+                frag.velocity = semiSphere * Random.Range(5, 10);
                 frag.angularVelocity = Random.insideUnitSphere * Random.Range(2, 5); 
             }
 

@@ -32,7 +32,9 @@ public static class GA
 			{Actions.Exit, "Exit"},
 			{Actions.FinishStar, "FinishStar"},
 			{Actions.TimePlayed, "TimePlayed"},
-			{Actions.Start, "Start"}
+			{Actions.Start, "Start"},
+			{Actions.ClickFreeShopButton, "ClickFreeShopButton"},
+			{Actions.ClickOtherGames, "ClickOtherGames"}
 		
 		};
 

@@ -52,7 +52,7 @@ public class GSCharacter : MonoBehaviour {
 			{
 					StartCoroutine("playOnce", "gloves");
 			}
-			else if (part.group == GSRiderPart.Group.Foot || part.group == GSRiderPart.Group.Leg)
+			else if (part.group == GSRiderPart.Group.Foot)
 			{
 					StartCoroutine("playOnce", "boots");
 			}

@@ -31,7 +31,7 @@ private void OnApplicationQuit(){}
 /// Sleep timeout is 180 while paused or unfocused and 15 while active.
 /// </summary>
 protected void OnApplicationPause(bool pause){if(pause){Screen.sleepTimeout=180;}else{Screen.sleepTimeout=15;}}
-protected void OnApplicationFocus(bool focus){if(focus){Screen.sleepTimeout=180;}else{Screen.sleepTimeout=15;}}
+protected void OnApplicationFocus(bool focus){if(focus){Screen.sleepTimeout=15;}else{Screen.sleepTimeout=180;}}
 public void ShowPanel(GameObject obj){ShowPanel(obj.GetComponent<UIPanel>());}
 public void ShowPanel(Component comp){ShowPanel(comp.GetComponent<UIPanel>());}
 /// <summary>

@@ -83,7 +83,7 @@ public class UIItemView : MonoBehaviour
     {
         if (item.CanBuy())
         {
-            if (GSApp.Moneys <= item.price)
+            if (GSApp.Moneys < item.price)
             {
                 UI.instance.Quest(string.Empty, Localizator.Get(LocalizatorStrings.BuyMoreCoinsRequest), () =>
                 {

@@ -57,6 +57,10 @@ public class AdsTests : GameTest
         Assert.Single(Shown());
         Engine.SendApplicationFocus(true);
         Assert.Equal(2, Shown().Length);
+        // The UI keeps the screen awake longer while the game is in the background.
+        Assert.Equal(15, Screen.sleepTimeout);
+        Engine.SendApplicationFocus(false);
+        Assert.Equal(180, Screen.sleepTimeout);
     }
 
     [Fact]

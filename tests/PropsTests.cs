@@ -73,6 +73,7 @@ public class PropsTests : GameTest
         Assert.Single(Object.FindObjectsOfType<Transform>(), t => t.name == "Transform(Clone)" && t.position == new Vector3(0, 5, 0));
         Assert.Single(Object.FindObjectsOfType<ParticleEmitter>(), e => e.gameObject.activeInHierarchy && e.emit);
         Assert.Equal(2, Sounds());
+        Assert.All(fragments, f => Assert.True(f.velocity.y > -0.5f));
         var v = fragments[0].velocity;
         Seconds(1);
         Assert.Equal(v.y - 9.81f, fragments[0].velocity.y, 1);

@@ -104,6 +104,7 @@ public class ShopTests : GameTest
         Click(links[0]);
         Click(links[0]);
         Assert.Equal(100, GSApp.Moneys);
+        Assert.Contains(PluginLog.Calls, c => c.Contains("ClickFreeShopButton"));
         GSApp.HasEverRated = true;
         Seconds(0.2f);
         Assert.False(free.facebookRate.activeSelf);
@@ -181,6 +182,9 @@ public class ShopTests : GameTest
         Assert.False(card.item.IsBought);
         Click(card, "Wear");
         Assert.Contains("Helmet_2", rider.config);
+        GSApp.Moneys = 300;
+        Click(card, "Buy");
+        Assert.Equal(0, GSApp.Moneys);
     }
 
     [Fact]
