@@ -188,6 +188,17 @@ public class ShopTests : GameTest
     }
 
     [Fact]
+    public void WearingAPartPlaysTheClipOfItsGroup()
+    {
+        var animation = rider.gameObject.AddComponent<Animation>();
+        foreach (var clip in new[] { "pants", "boots" }) animation.AddClip(new AnimationClip { name = clip, length = 3 }, clip);
+        rider.AddPart(GSRiderPart.LoadParts(GSRiderPart.Group.Leg)[0]);
+        Frames(2);
+        Assert.True(animation.IsPlaying("pants"));
+        Assert.False(animation.IsPlaying("boots"));
+    }
+
+    [Fact]
     public void BikeShopSellsBikesAndPaintsAndRepaintsTheMenuBike()
     {
         GSApp.Moneys = 700;
