@@ -21,6 +21,12 @@ public static class Scenes
     // Panels shown in a level scene or as dialogs: no camera frame.
     static readonly Type[] unframed = { typeof(UIGame), typeof(UIPause), typeof(UIFail), typeof(UIFinish), typeof(UITeaser), typeof(UIQuestion), typeof(UIMessage) };
     static readonly string[] messages = { "Awake", "Start", "LateUpdate", "FixedUpdate", "Activate" };
+    // Methods that the game calls itself (purchase states, list building, refreshes): no player taps them.
+    static readonly string[] calledByGame =
+    {
+        "InAppComplete", "InAppInProgress", "DisableAll", "DefaultView", "CheckNotifications", "PrepareGrid",
+        "ClearProgressLabelOnRequestError", "Initialize", "ItemChanged", "LoadPaints", "LoadNextPanel",
+    };
 
     /// <summary>
     /// Registers the main scene and the scene of every level; mainExtra runs after the main scene is built.
@@ -107,7 +113,8 @@ public static class Scenes
 
     /// <summary>
     /// The UI root: one child per panel, the services that live as long as the UI, item templates under an
-    /// inactive holder, widgets for every field the scripts name, and a button for every panel method.
+    /// inactive holder, widgets for every field the scripts name, and a button for every panel method that a
+    /// player taps.
     /// </summary>
     public static UI BuildUI()
     {
@@ -127,8 +134,10 @@ public static class Scenes
             var go = Make(type.Name.Substring(2), ui.transform, typeof(UIPanel));
             if (Array.IndexOf(unframed, type) < 0) go.AddComponent<UIFrame>().duration = 0.3f;
             panels[go.name] = go.AddComponent(type);
-            list.Add(go.GetComponent<UIPanel>());
+            // The message overlays the current panel (UI.ShowMessagePanel), so it is not one of UI.panels.
+            if (type != typeof(UIMessage)) list.Add(go.GetComponent<UIPanel>());
         }
+        panels["Message"].gameObject.SetActive(false);
         ui.panels = list.ToArray();
         ui.initialPanel = ui.panels[0];
         panels["back"] = panels["prev"] = panels["nextPanel"] = panels["Menu"];
@@ -143,8 +152,12 @@ public static class Scenes
             Buttons(panel);
             if (customize)
                 foreach (GSRiderPart.Group group in Enum.GetValues(typeof(GSRiderPart.Group)))
+                {
                     Fill(Make(group.ToString(), panel.transform, typeof(UIRiderPartGroup)).GetComponent<UIRiderPartGroup>()).group = group;
-            if (customize) Widget(panel.transform, "ItemView", typeof(UIItemView), true);
+                    // A card for each part of the group, its item set as in the Inspector.
+                    foreach (var part in GSRiderPart.LoadParts(group))
+                        ((UIItemView)Widget(panel.transform, part.name, typeof(UIItemView), true)).item = part;
+                }
         }
         var options = panels["Options"];
         foreach (UserPrefs.Options option in Enum.GetValues(typeof(UserPrefs.Options)))
@@ -166,6 +179,9 @@ public static class Scenes
         Send(Make("Quality", options.transform, typeof(UIButton)), quality.gameObject, "ChangeQuality");
         PanelButton(ui.menu, "MoreGames", panels["Links"]);
         PanelButton(options, "Back", ui.menu);
+        PanelButton(ui.packages, "Back", ui.menu);
+        PanelButton(ui.levels, "Back", ui.packages);
+        PanelButton(ui.notifications, "Back", ui.menu);
         PanelButton(panels["Links"], "Back", ui.menu);
         PanelButton(ui.scores.statistics, "Back", ui.scores);
         ui.scores.statistics.back = ui.scores.gameObject;
@@ -175,6 +191,12 @@ public static class Scenes
         ui.bikeCustomize.GetComponent<UICameraRotator>().RotationPivot.position = liftPosition;
         ui.customize.GetComponent<UIFrame>().cameraPos.position = riderPosition + new Vector3(0, 1.5f, -4);
         ui.bikeCustomize.GetComponent<UIFrame>().cameraPos.position = liftPosition + new Vector3(0, 1.5f, -4);
+        // The shop templates show their lock only for a locked item (UpdateView).
+        ui.customize.viewSource.Locked.gameObject.SetActive(false);
+        ui.bikeCustomize.PaintViewSource.Locked.gameObject.SetActive(false);
+        // The coins at the top of the panels that show the banner move out of its way.
+        foreach (var coins in new[] { ui.menu.moneys, ui.customize.moneysLabel, ui.bikeCustomize.moneysLabel, ui.inapp.moneysLabel })
+            coins.gameObject.AddComponent<UIAdsEvader>();
         ui.levelScores.meSource.functionName = "Skip";
         ui.levelScores.randomSource.functionName = "Random";
         ui.levelScores.inviteSource.functionName = ui.scores.inviteSource.functionName = "Invite";
@@ -260,14 +282,16 @@ public static class Scenes
 
     /// <summary>
     /// A button for every parameterless PascalCase method a script declares, except engine messages (On*, Update*,
-    /// Awake ...): the child of that name if there is one, else a new one, with a UIButtonMessage calling the method.
+    /// Awake ...) and methods the game calls itself: the child of that name if there is one, else a new one, with a
+    /// UIButtonMessage calling the method.
     /// </summary>
     static void Buttons(Component c)
     {
         foreach (var m in c.GetType().GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly))
         {
             var n = m.Name;
-            if (m.ReturnType != typeof(void) || m.GetParameters().Length > 0 || m.IsSpecialName || !char.IsUpper(n[0]) || n.StartsWith("On") || n.StartsWith("Update") || Array.IndexOf(messages, n) >= 0) continue;
+            if (m.ReturnType != typeof(void) || m.GetParameters().Length > 0 || m.IsSpecialName || !char.IsUpper(n[0]) || n.StartsWith("On") || n.StartsWith("Update")
+                || Array.IndexOf(messages, n) >= 0 || Array.IndexOf(calledByGame, n) >= 0) continue;
             var child = Find(c.transform, m.Name);
             Send(child ? child.gameObject : Make(m.Name, c.transform, typeof(UIButton)), c.gameObject, m.Name);
         }

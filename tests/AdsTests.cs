@@ -67,10 +67,7 @@ public class AdsTests : GameTest
     public void BannersFollowPanelsUntilAllPacksAreBought()
     {
         var ui = MainScene();
-        var evader = new GameObject("Coins").AddComponent<UIAdsEvader>();
-        evader.transform.parent = ui.menu.transform;
-        evader.gameObject.SetActive(false);
-        evader.gameObject.SetActive(true);
+        var evader = ui.menu.moneys.GetComponent<UIAdsEvader>();
         Assert.True(AdMobAndroid.BannerVisible);
         var options = ui.GetComponentsInChildren<UIOptions>(true)[0];
         options.GetComponent<UIFrame>().hideAdMob = true;

@@ -53,6 +53,7 @@ public class ShopTests : GameTest
         Click(unlock, "ShowSpecialOffer");
         Assert.True(unlock.unlockAll.activeSelf);
         Assert.StartsWith("- All 8 levels", unlock.labelGoods.text);
+        Assert.DoesNotContain(unlock.GetComponentsInChildren<UIButtonMessage>(true), m => m.functionName == "InAppComplete");
         Click(unlock, "BuyAll");
         Assert.Equal("Error", unlock.labelState.text);
         Assert.Equal(Localizator.Get(LocalizatorStrings.PurchaseFailMessage), ui.message.text.text);
@@ -126,7 +127,7 @@ public class ShopTests : GameTest
         var c = ui.customize;
         var heads = Views<UIRiderPartView>(c.grid);
         Assert.Equal(new[] { "Head_1", "Head_2" }, heads.Select(v => v.item.name));
-        Assert.True(heads[1].Locked.gameObject.activeSelf);
+        Assert.True(heads[1].Locked.gameObject.activeSelf && !heads[0].Locked.gameObject.activeSelf);
         Click(heads[1]);
         Assert.Equal("To unlock:\nPlay for 60 minutes\nWin 3 duels", ui.message.text.text);
         Click(ui.message, "Ok");
@@ -168,9 +169,7 @@ public class ShopTests : GameTest
     {
         GSApp.Moneys = 1000;
         ui.ShowCustomization();
-        var card = ui.customize.GetComponentInChildren<UIItemView>();
-        card.item = GSRiderPart.LoadParts(GSRiderPart.Group.Helmet)[1];
-        card.SendMessage("UpdateView");
+        var card = ui.customize.GetComponentsInChildren<UIItemView>().Single(v => v.item.name == "Helmet_2");
         Assert.Equal("300", card.price.text);
         Click(card, "Buy");
         Assert.Equal(700, GSApp.Moneys);
@@ -209,7 +208,7 @@ public class ShopTests : GameTest
         Assert.Equal(new[] { Color.yellow, Color.white }, bikes.Select(v => v.background.color));
         var paints = Views<UIBikePaintCustomizeView>(b.BikePaintGrid);
         Assert.Equal(new[] { "Bike1_Default", "Bike1_Gold", "Bike1_Blue" }, paints.Select(v => v.BikePaint.name));
-        Assert.True(paints[1].Locked.gameObject.activeSelf);
+        Assert.True(paints[1].Locked.gameObject.activeSelf && !paints[2].Locked.gameObject.activeSelf);
 
         Click(paints[1]);
         Yes(); // buy the lock off for 300

@@ -116,6 +116,18 @@ public class StartTests : MainSceneTest
     }
 
     [Fact]
+    public void OfflineConnectWarnsOverTheMenuUntilOk()
+    {
+        Launch(null, () => Application.internetReachability = NetworkReachability.NotReachable);
+        Click(ui.facebookConnection, "Connect");
+        Assert.Equal("Menu", Shown());
+        Assert.True(Active(ui.message));
+        Click(ui.message, "Ok");
+        Assert.False(Active(ui.message));
+        Assert.Equal("Menu", Shown());
+    }
+
+    [Fact]
     public void ConnectTurnsAutoConnectOnSoLaterLaunchesLogIn()
     {
         Launch();
