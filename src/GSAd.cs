@@ -79,13 +79,11 @@ public static class GSAd
 								Server.GetMaterial(r, rNamePath, true);
 							}
 						}
-						// Cleared only when the callback runs. If getIds never calls back, for
-						// example when the server returns no ids, the list stays and later
-						// renderers only join the queue.
 						renderers = null;
 					};
 					
-					getIds(dn);
+					// A failed or empty fetch clears the queue too, so a later board asks again.
+					getIds(dn, delegate { renderers = null; });
 				}
 				else if (rend != null)
 				{
@@ -117,7 +115,8 @@ public static class GSAd
 	/// Получает ID реклам.
 	/// </summary>
 	/// <param name="completed">Action.</param>
-	private static void getIds(Action<string[]> completed)
+	/// <param name="failed">Called when the server fails or has no ids.</param>
+	private static void getIds(Action<string[]> completed, Action failed)
 	{
 		// Looked up once per run.
 		if (countryCode == string.Empty)
@@ -137,6 +136,10 @@ public static class GSAd
 					// Action.
 					completed(ids);
 				}
+				else
+				{
+					failed();
+				}
 				
 				// Записываем в деталь дату обновления.
 				PlayerPrefs.SetInt(_adsUpdateAtName, DateTime.Now.DayOfYear);
@@ -144,7 +147,7 @@ public static class GSAd
 				// Записываем в деталь айдишники.
 				PlayerPrefs.SetString(_adsIdsName, string.Join(_delimiter, ids));
 				PlayerPrefs.Save();
-			});
+			}, failed);
 		}
 		else
 		{

@@ -242,6 +242,8 @@ public class GSRideController : MonoBehaviour
         turn -= 360 * Mathf.Round(turn / 360);
         ghost.position = Vector3.Lerp(a.position, b.position, k);
         ghost.rotation = Quaternion.AngleAxis(a.angle + turn * k, Vector3.right) * transform.rotation;
+        // The ghost's GSBike is gone, so its limbs take the recorded tilt here.
+        ghost.GetComponent<GSLimbs>().tilt = Mathf.Lerp(a.tilt, b.tilt, k);
         shadowProgress = Progress(ghost.position.z);
     }
 

@@ -143,16 +143,16 @@ public static class Server
     }
 
     /// <summary>
-    /// Ids of the ad images for the country; not called when the server fails.
+    /// Ids of the ad images for the country; onError instead when the server fails.
     /// </summary>
-    public static void GetAdsIds(string countryCode, Action<string[]> completed)
+    public static void GetAdsIds(string countryCode, Action<string[]> completed, Action onError = null)
     {
         var args = new NameValueCollection { { "country", countryCode }, { "device", GSAd.GetDeviceType().ToString() } };
         JsonGet<JsonNode>(adsUrl, "ads/get_ids", args, node =>
         {
             var ids = node.ToHashtable()["ids"] as ArrayList;
             completed(ids == null ? new string[0] : (string[])ids.ToArray(typeof(string)));
-        });
+        }, onError);
     }
 
     /// <summary>

@@ -36,10 +36,11 @@ public void ShowPanel(GameObject obj){ShowPanel(obj.GetComponent<UIPanel>());}
 public void ShowPanel(Component comp){ShowPanel(comp.GetComponent<UIPanel>());}
 /// <summary>
 /// The message overlays the current panel, which is hidden but kept as currentPanel so
-/// HideMessagePanel can show it again.
+/// HideMessagePanel can show it again; hiding stopped its coroutines, so a panel shown again gets
+/// OnMessageClosed to restart its polling.
 /// </summary>
 public void ShowMessagePanel(UIMessage message){message.gameObject.SetActive(true);currentPanel.gameObject.SetActive(false);}
-public void HideMessagePanel(){currentPanel.gameObject.SetActive(true);}
+public void HideMessagePanel(){if(!currentPanel.gameObject.activeSelf){currentPanel.gameObject.SetActive(true);currentPanel.SendMessage("OnMessageClosed",SendMessageOptions.DontRequireReceiver);}}
 public void ShowPanel(UIPanel panel){ShowPanelNow(panel);}
 /// <summary>
 /// OnClose goes to the old panel before currentPanel is replaced, and its camera rotator is kept so
@@ -104,10 +105,10 @@ public void CheckNextLevel(LevelInfo current){if(current!=null){PackageInfo pack
 public void CheckLevel(LevelInfo info){CheckLevel(info,()=>{levelScores.level=info;instance.ShowPanel(levelScores);});}
 /// <summary>
 /// Checks run in order: not bought opens the package unlock, playable runs the handler, and an
-/// unpassed level is gated by its unlock condition, then by coins, then by a paid unlock. A passed
+/// unpassed level is gated by its unlock condition until it is met, then by coins, then by a paid unlock. A passed
 /// level that cannot be played does nothing.
 /// </summary>
-public void CheckLevel(LevelInfo level,Action handler){if(!level.IsBought){unlockPanel.package=level.package;unlockPanel.back=currentPanel.gameObject;ShowPanel(unlockPanel);}else if(level.CanPlay){if(handler!=null){handler();}}else if(!level.Passed){int unlockPrice=level.GetUnlockPrice();if(level.UnlockCondition.IsInitialized){instance.Message(Localizator.Get(LocalizatorStrings.Locked),level .UnlockCondition.GetDescription(),null);}else if(GSApp.Moneys<unlockPrice){instance.Quest(Localizator.Get(LocalizatorStrings.GetMoreCoins),string.Format(Localizator.Get(LocalizatorStrings.UnlockMoreCoinsRequest) ,unlockPrice),(res2)=>{if(res2){instance.GetMoreCoins();}});}else{instance.Quest(Localizator.Get(LocalizatorStrings.Unlock),string.Format(Localizator.Get(LocalizatorStrings.UnlockLevel),unlockPrice),(res)=>{if(res){LevelInfo.Unlock(level);GSApp.Buy(unlockPrice);if(handler!=null&&level.CanPlay){handler();}}});}}}
+public void CheckLevel(LevelInfo level,Action handler){if(!level.IsBought){unlockPanel.package=level.package;unlockPanel.back=currentPanel.gameObject;ShowPanel(unlockPanel);}else if(level.CanPlay){if(handler!=null){handler();}}else if(!level.Passed){int unlockPrice=level.GetUnlockPrice();if(!level.UnlockCondition.IsUnlocked){instance.Message(Localizator.Get(LocalizatorStrings.Locked),level .UnlockCondition.GetDescription(),null);}else if(GSApp.Moneys<unlockPrice){instance.Quest(Localizator.Get(LocalizatorStrings.GetMoreCoins),string.Format(Localizator.Get(LocalizatorStrings.UnlockMoreCoinsRequest) ,unlockPrice),(res2)=>{if(res2){instance.GetMoreCoins();}});}else{instance.Quest(Localizator.Get(LocalizatorStrings.Unlock),string.Format(Localizator.Get(LocalizatorStrings.UnlockLevel),unlockPrice),(res)=>{if(res){LevelInfo.Unlock(level);GSApp.Buy(unlockPrice);if(handler!=null&&level.CanPlay){handler();}}});}}}
 public void GetMoreCoins(){inapp.back=currentPanel.gameObject;instance.ShowPanel(inapp);}
 public void ShowCustomization(){if(Application.loadedLevelName!=ProductInfo.Instance.mainScene){StartCoroutine(loadScene(ProductInfo.Instance.mainScene,()=>{instance.ShowPanel(customize);}));}else{instance.ShowPanel(customize);}
 // back is set after the load coroutine starts, so it is already set when the callback shows the

@@ -155,6 +155,14 @@ public class UIFinish : MonoBehaviour
 	}
 
 	/// <summary>
+	/// Hiding the panel under a message stopped the button check; the run is not reported again.
+	/// </summary>
+	protected void OnMessageClosed()
+	{
+		StartCoroutine(checkButtons());
+	}
+
+	/// <summary>
 	/// Polls every 0.2 s so the share and connect buttons follow the login state; share and connect
 	/// appear only with an opponent score.
 	/// </summary>

@@ -38,6 +38,12 @@ public class UIFreeShop : MonoBehaviour
 		StartCoroutine(updateStuff());
 	}
 
+	// Hiding the panel under a message stopped the list's polling; the list itself is kept.
+	protected void OnMessageClosed()
+	{
+		StartCoroutine(updateStuff());
+	}
+
 	private IEnumerator updateStuff()
 	{
 		while (true)

@@ -74,6 +74,14 @@ public class UIMenu : MonoBehaviour
         });
     }
 
+    /// <summary>
+    /// Hiding the menu under a message stopped the button check.
+    /// </summary>
+    protected void OnMessageClosed()
+    {
+        StartCoroutine(checkButtons());
+    }
+
     protected void OnEnable()
     {
         Messenger.AddListener("MoneysChanged", UpdateMoney);

@@ -17,6 +17,12 @@ public class UIOptions : MonoBehaviour {
 		StartCoroutine(checkButtons());
 	}
 
+	// Hiding the panel under a message stopped the button check.
+	void OnMessageClosed()
+	{
+		StartCoroutine(checkButtons());
+	}
+
 	IEnumerator checkButtons()
 	{
 		while(true)

@@ -15,9 +15,10 @@ public class UIToggleButton : MonoBehaviour
 	private bool state; 
 	public bool State { get { return state; } }
 	
-	void Awake ()
+	void OnEnable ()
 	{
-		// Reads the saved state before setting the sprite so the first frame is correct.
+		// Reads the saved state each time the toggle is shown, before setting the sprite, so
+		// it follows a change made elsewhere and the first frame is correct.
 		GetSavedState();
 		UpdateSpriteImage();
 	}

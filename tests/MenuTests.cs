@@ -58,9 +58,8 @@ public class MenuTests : MainSceneTest
         Assert.Equal("Menu", Shown());
         Assert.False(Facebook.IsSessionValid());
 
+        // The menu's button check goes on after the warning.
         Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-        Click(menu, "Options");
-        Click(Panel("Options"), "Back");
         Click(menu.facebook.gameObject);
         Seconds(0.2f);
         Assert.False(Active(menu.facebook) || menu.facebookMoney.activeSelf);
@@ -102,7 +101,8 @@ public class MenuTests : MainSceneTest
         Click(ui.defaultControlChoice, "ChoiceButtons");
         Assert.False(UserPrefs.Get(UserPrefs.Options.Accelerometer));
         Assert.Equal("Packages", Shown());
-        ui.ShowPanel(ui.menu);
+        Click(ui.packages, "Back");
+        Assert.Equal("Menu", Shown());
 
         var items = OpenPackage("Hills");
         var packages = ui.packages.grid.GetComponentsInChildren<UIPackageItem>(true);
@@ -116,6 +116,8 @@ public class MenuTests : MainSceneTest
         Assert.Equal(new[] { "-", "-", "cup_no" }, new[] { items[1].time.text, items[1].points.text, items[1].cup.spriteName });
         Assert.False(items[1].locking.gameObject.activeSelf);
         Assert.True(items[2].locking.gameObject.activeSelf && !items[2].passed.activeSelf);
+        Click(ui.levels, "Back");
+        Assert.Equal("Packages", Shown());
         Assert.Empty(Engine.Exceptions);
     }
 
@@ -141,6 +143,11 @@ public class MenuTests : MainSceneTest
         Assert.Contains("1000", ui.message.text.text);
         Click(ui.message, "Ok");
         Assert.Equal("Levels", Shown());
+        // A met condition goes on to the coin unlock.
+        PlayerPrefs.SetInt("Level2_1BestPoints", 1000);
+        ClickLevel(2);
+        Assert.Contains("1000", ui.quest.text.text);
+        Click(ui.quest, "No");
 
         ClickLevel(1);
         Assert.Equal("Get more coins", ui.quest.title.text);

@@ -213,7 +213,7 @@ public class OnlineTests : GameTest
         Click(rows[1], "Remove");
         Assert.Single(Rows<UINotificationView>(ui.notifications.Grid));
         // Read and removed on the server too: the badge goes, the button stays for the one left.
-        ui.ShowPanel(ui.menu);
+        Click(ui.notifications, "Back");
         Frames(3);
         Assert.False(ui.menu.NotificationCounting.activeSelf);
         Assert.True(ui.menu.NotificationButton.gameObject.activeSelf);
@@ -325,6 +325,10 @@ public class OnlineTests : GameTest
             return GameObject.Find("AdBoard").GetComponent<Renderer>().material.mainTexture;
         };
         var defaultAd = Resources.Load("DefaultAd", typeof(Texture));
+        // Started offline, a board keeps DefaultAd and a later one asks again.
+        Application.internetReachability = NetworkReachability.NotReachable;
+        Assert.Equal(defaultAd, board());
+        Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         Assert.NotEqual(defaultAd, board());
         Assert.Equal(new[] { "ads/get_ids", "ads/get_image/1" }, Servers.Ads.Requests.Select(r => r.Path));
         Assert.True(File.Exists(Path.Combine(dataPath, "ads", "1.png")));

@@ -50,6 +50,12 @@ public class OptionsTests : MainSceneTest
         Launch();
         Assert.Equal(off, Sprites());
         Assert.False(Music.Enabled);
+        // The control choice turns the accelerometer on; Options shows it when opened again.
+        Click(ui.menu, "Play");
+        Click(ui.defaultControlChoice, "ChoiceAccelerometer");
+        Click(ui.packages, "Back");
+        OpenOptions();
+        Assert.Equal("toggle_on", Toggle(UserPrefs.Options.Accelerometer).Sprite.spriteName);
         Assert.Empty(Engine.Exceptions);
     }
 

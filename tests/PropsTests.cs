@@ -261,6 +261,7 @@ public class PropsTests : GameTest
         bone.ragdoll.hits = new[] { new AudioClip() };
         var piece = Body("Piece", new Vector3(0, 0, 50), true);
         piece.gameObject.AddComponent<Break>().time = 0.5f;
+        var wall = piece.transform.parent = new GameObject("Wall").transform;
         Frames(6);
         Assert.True(sleeper.IsSleeping() && plank.IsSleeping() && breaker && belt.velocity.x > 0);
         Assert.False(sleeper.GetComponent<RigidbodySleeper>());
@@ -279,7 +280,7 @@ public class PropsTests : GameTest
         Seconds(0.4f);
         Assert.True(piece && piece.GetComponent<Collider>());
         Seconds(0.2f);
-        Assert.False(piece || piece.GetComponent<Break>() || piece.GetComponent<Collider>());
+        Assert.False(piece || piece.GetComponent<Break>() || piece.GetComponent<Collider>() || piece.gameObject || wall);
         Seconds(0.5f);
         Assert.False(plank.isKinematic || plank.IsSleeping() || breaker || joint);
         Assert.Equal(RigidbodyConstraints.None, bridge.constraints);

@@ -201,16 +201,21 @@ public class RideTests : GameTest
     public void GhostRaceIsWon()
     {
         // An opponent who took 40 s: the shadow goes 5 units a second.
-        var slow = Enumerable.Range(0, 81).Select(i => new GSFrame { time = i * 0.5f, position = new Vector3(0, 0, i * 2.5f) }).ToArray();
+        var slow = Enumerable.Range(0, 81).Select(i => new GSFrame { time = i * 0.5f, position = new Vector3(0, 0, i * 2.5f), tilt = 1 }).ToArray();
+        UserPrefs.Set(UserPrefs.Options.TransparentShadow, true);
         Begin(new ScoreInfo { userId = "u2", userName = "Rival", time = 40, shadow = GSFrame.ToText(slow), bike = "Bike2" });
         var ghost = UnityEngine.Object.FindObjectsOfType<GSCharacter>().Single(c => c.isShadow);
         Assert.Empty(ghost.transform.root.GetComponentsInChildren<Collider>());
         Assert.Empty(ghost.transform.root.GetComponentsInChildren<Rigidbody>());
         Assert.Equal("Bike2", ghost.transform.root.name);
+        var materials = ghost.GetComponent<SkinnedMeshRenderer>().materials;
+        Assert.Equal(5, materials.Length);
+        Assert.All(materials, m => Assert.True(m.shader.name == "Vellatix/SimpleTransparent" && m.color.a == 0.5f));
 
         RideOn(until: 60);
         Assert.InRange(Ride.shadowProgress, 0.05f, Ride.distanceProgress - 0.1f);
         Assert.Equal(Ride.shadowProgress * 200, ghost.transform.root.position.z, 1);
+        Assert.Equal(1, ghost.transform.root.GetComponent<GSLimbs>().tilt, 2);
         Frames(3);
         Assert.True(UI.instance.game.progress.opponent.gameObject.activeSelf);
 
