@@ -90,7 +90,7 @@ public class GSCharacter : MonoBehaviour {
 			while(true)
 			{
 				var clipName = ArrayUtils.RandomItem(idles);
-				while(animation.IsPlaying(clipName))
+				while(idles.Length > 1 && animation.IsPlaying(clipName))
 				{
 					clipName = ArrayUtils.RandomItem(idles);
 				}

@@ -190,11 +190,15 @@ public class ShopTests : GameTest
     public void WearingAPartPlaysTheClipOfItsGroup()
     {
         var animation = rider.gameObject.AddComponent<Animation>();
-        foreach (var clip in new[] { "pants", "boots" }) animation.AddClip(new AnimationClip { name = clip, length = 3 }, clip);
+        foreach (var clip in new[] { "pants", "boots", "idle" }) animation.AddClip(new AnimationClip { name = clip, length = 3 }, clip);
+        rider.idles = new[] { "idle" };
         rider.AddPart(GSRiderPart.LoadParts(GSRiderPart.Group.Leg)[0]);
         Frames(2);
         Assert.True(animation.IsPlaying("pants"));
         Assert.False(animation.IsPlaying("boots"));
+        // The only idle clip starts again while it still plays; the step must not spin for ever.
+        Assert.True(System.Threading.Tasks.Task.Run(() => Seconds(6)).Wait(10000));
+        Assert.True(animation.IsPlaying("idle"));
     }
 
     [Fact]

@@ -336,11 +336,16 @@ namespace UnityEngine
             return r.handle;
         }
 
+        static Routine running;
+
         static void Advance(Routine r)
         {
             bool more;
+            var outer = running;
+            running = r;
             try { more = r.it.MoveNext(); }
             catch (Exception e) { Report(e); more = false; }
+            finally { running = outer; }
             if (r.stopped) return;
             if (!more) { Finish(r); return; }
             object y = r.it.Current;
@@ -371,10 +376,11 @@ namespace UnityEngine
             }
         }
 
+        // A routine that stops its own name stops the others of that name and goes on.
         internal static void StopRoutines(MonoBehaviour mb, string name)
         {
             foreach (Routine r in routines.ToArray())
-                if (r.owner == mb && (name == null || r.name == name))
+                if (r.owner == mb && (name == null || r.name == name && r != running))
                 {
                     r.stopped = true;
                     routines.Remove(r);
