@@ -29,9 +29,8 @@ public class Road : MonoBehaviour
 
     protected void FixedUpdate()
     {
-        // Position is reset each step, so the body stays in place while the impulse keeps its
-        // velocity going.
+        // Position is reset each step, so the body stays in place while it keeps its velocity.
         _rigidbody.position = origin;
-        _rigidbody.AddForce(velocity * 100f, ForceMode.Impulse);
+        _rigidbody.velocity = velocity;
     }
 }

@@ -266,6 +266,7 @@ public class PropsTests : GameTest
         Assert.True(sleeper.IsSleeping() && plank.IsSleeping() && breaker && belt.velocity.x > 0);
         Assert.False(sleeper.GetComponent<RigidbodySleeper>());
         Assert.Equal(1000 + belt.velocity.x * 0.02f, belt.position.x, 2);
+        Assert.Equal(2, belt.velocity.x, 3);
         Assert.True(body.centerOfMass == new Vector3(0, -1, 1) && body.inertiaTensor == new Vector3(1, 2, 3));
         Assert.True(sign.transform.position == new Vector3(0, 0.5f, 0) && sign.transform.forward == Vector3.up);
         Assert.False(com || sign);
