@@ -33,8 +33,8 @@ public class UIRemoteTrigger : MonoBehaviour {
 			{
 				handleInput(Input.mousePosition);
 			}
-			// Runs on every frame a single touch is held, not only on release.
-			if(Input.touchCount == 1)
+			// A single touch fires once, on release, as the mouse does.
+			if(Input.touchCount == 1 && Input.touches[0].phase == TouchPhase.Ended)
 			{
 				handleInput(Input.touches[0].position);
 			}

@@ -60,13 +60,16 @@ public class UIHelpersTests : GameTest
             Frames(2);
         }
         Assert.Single(Application.OpenedUrls);
-        Input.touches = new[] { new Touch { position = Input.mousePosition } };
-        Frames(3);
+        foreach (var phase in new[] { TouchPhase.Began, TouchPhase.Stationary, TouchPhase.Ended })
+        {
+            Input.touches = new[] { new Touch { position = Input.mousePosition, phase = phase } };
+            Frames(1);
+        }
         Input.touches = new Touch[0];
         Input.SetKey(KeyCode.Escape, true);
         Frames(3);
         link.SendMessage("Support");
-        Assert.Equal(new[] { "http://link", "http://link", ProductInfo.Instance.supportUrl }, Application.OpenedUrls.GetRange(3, 3));
+        Assert.Equal(new[] { "http://link", "http://link", "http://link", ProductInfo.Instance.supportUrl }, Application.OpenedUrls);
     }
 
     [Fact]
