@@ -71,7 +71,7 @@ public class GSBikePaint : MonoBehaviour
 	
 	public static string GetDefautlPaintNameForBike(GSBike bike)
 	{
-		return GetDefautlPaintForBike(bike).name;
+		return GetDefautlPaintNameForBike(bike.gameObject.name);
 	}
 	
 	public static string GetDefautlPaintNameForBike(string bike)
