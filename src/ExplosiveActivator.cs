@@ -14,7 +14,9 @@ public class ExplosiveActivator : MonoBehaviour
     {
         yield return new WaitForSeconds(sleepTimer);
 
-        target.Explode();
+        // A target that blew up during the wait is already gone.
+        if (target)
+            target.Explode();
 
         Destroy(gameObject);
     }

@@ -152,10 +152,12 @@ public static class GSAd
 		else
 		{
 			// Выделяем ID.
-			string[] ids = PlayerPrefs.GetString(_adsIdsName).Split(_delimiter.ToCharArray());
+			string[] ids = PlayerPrefs.GetString(_adsIdsName).Split(_delimiter.ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
 			
 			if (ids.Length > 0)
 				completed(ids);
+			else
+				failed();
 		}
 	}
 	

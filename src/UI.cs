@@ -25,7 +25,7 @@ protected void OnDisable(){Messenger<GSRideController>.RemoveListener("Controlle
 protected void Update(){if(Application.loadedLevelName==ProductInfo.Instance.mainScene){if(Input.deviceOrientation==DeviceOrientation.LandscapeRight){Screen.orientation=ScreenOrientation.LandscapeRight;}else if(Input.deviceOrientation==DeviceOrientation.LandscapeLeft){Screen.orientation=ScreenOrientation.LandscapeLeft;}}
 // Forces a collection every 30th frame, about twice a second at 60 fps.
 if((Time.frameCount%30)==0){System.GC.Collect();}
-if(Input.GetKey(KeyCode.A)){LoadMainMenu();}}
+if(Input.GetKeyDown(KeyCode.A)){LoadMainMenu();}}
 private void OnApplicationQuit(){}
 /// <summary>
 /// Sleep timeout is 180 while paused or unfocused and 15 while active.

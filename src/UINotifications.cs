@@ -56,8 +56,8 @@ public class UINotifications : MonoBehaviour
 	public void RemoveItem(UINotificationView view)
 	{
 		NotificationController.Delete(view.notification.id);
-		// Destroy is deferred to the end of the frame, so this Reposition still counts the removed
-		// row.
+		// Destroy is deferred to the end of the frame, so the row leaves the grid before Reposition.
+		view.transform.parent = null;
 		Destroy(view.gameObject);
 		Grid.Reposition();
 	}
